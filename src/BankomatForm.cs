@@ -148,7 +148,7 @@ namespace BankomatPaymentEcr
             timerBalanceTimeout.Stop();
            
         }
-        private void onCancel()
+        public void onCancel()
         {
             try
             {

@@ -122,6 +122,7 @@ namespace BankomatPaymentEcr
                 setButtonStatus(false);
                 if (form == null || form.IsDisposed)
                     form = new BankomatForm();
+                form.Show();
                 form.onPurchase(this,amount, "EUR");   
             }
             catch (Exception ex)
@@ -149,6 +150,8 @@ namespace BankomatPaymentEcr
 
         public void Cancel(decimal amount)
         { 
+            if (form != null)
+                form.onCancel();
         }
 
         public void Balance()
@@ -158,6 +161,7 @@ namespace BankomatPaymentEcr
                 setButtonStatus(false);
                 if (form == null || form.IsDisposed)
                     form = new BankomatForm();
+                form.Show();
                 form.onBalance(this);
             }
             catch (Exception e)

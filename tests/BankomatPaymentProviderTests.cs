@@ -106,7 +106,7 @@ namespace BankomatPaymentEcr.Tests
         }
 
         [Fact]
-        public void CancelEndsTheRunningPurchase()
+        public void CancelEndsTheRunningRequest()
         {
             Assert.StartsWith("PurchaseFailed Transaction failed: ", Run(() =>
             {
@@ -117,6 +117,11 @@ namespace BankomatPaymentEcr.Tests
             {
                 provider.Purchase(5m, "EUR");
                 ((Button)Find(Application.OpenForms.OfType<BankomatForm>().Single(), "btnCancel")).PerformClick();
+            }));
+            Assert.Equal("BalanceFailed Balance failed. TIM Error:Balance not done->Request cancelled", Run(() =>
+            {
+                provider.Balance();
+                provider.Cancel(0m);
             }));
         }
 

@@ -171,6 +171,7 @@ namespace SIX.TimApi
 
         public static void TimApiDispose()
         {
+            // the simulated terminal holds nothing that outlives the process
         }
 
         private void Start(string request, Action<string> complete)

@@ -19,17 +19,19 @@ namespace Example
             Form till = new Form { Text = "IntraSell (example host)", Width = 640, Height = 420 };
             FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Fill };
             NumericUpDown amount = new NumericUpDown { DecimalPlaces = 2, Maximum = 100000, Width = 120 };
+            TextBox currency = new TextBox { Text = "EUR", Width = 50 };
             Button cancel = new Button { Text = "Cancel", Width = 85, Height = 65 };
             Button terminal = new Button { Text = "Terminal window", Width = 85, Height = 65 };
             ListBox events = new ListBox { Width = 600, Height = 220 };
 
-            amount.ValueChanged += (s, e) => provider.SetAmount(amount.Value, "EUR");
+            amount.ValueChanged += (s, e) => provider.SetAmount(amount.Value, currency.Text);
+            currency.TextChanged += (s, e) => provider.SetAmount(amount.Value, currency.Text);
             cancel.Click += (s, e) => provider.Cancel(amount.Value);
             terminal.Click += (s, e) =>
             {
                 BankomatForm form = new BankomatForm();
                 form.Show();
-                form.onPurchase(null, amount.Value, "EUR");
+                form.onPurchase(null, amount.Value, currency.Text);
             };
             provider.PurchaseOK += value => events.Items.Add("PurchaseOK " + value.ToString("F2"));
             provider.PurchaseFailed += reason => events.Items.Add("PurchaseFailed " + reason);
@@ -38,7 +40,7 @@ namespace Example
             provider.BalanceFailed += reason => events.Items.Add("BalanceFailed " + reason);
             till.FormClosed += (s, e) => provider.DisposeProvider();
 
-            panel.Controls.AddRange(new Control[] { amount, provider.GetPaymentButton(), provider.GetBalanceButton(), cancel, terminal, events });
+            panel.Controls.AddRange(new Control[] { amount, currency, provider.GetPaymentButton(), provider.GetBalanceButton(), cancel, terminal, events });
             till.Controls.Add(panel);
             Application.Run(till);
         }

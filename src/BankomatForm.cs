@@ -58,7 +58,7 @@ namespace BankomatPaymentEcr
 
                 if (paymentProvider != null)
                 {
-                    paymentProvider.OnPurchaseOK(amount);
+                    paymentProvider.OnPurchaseOK(transactionCompletedEventArgs.TransactionResponse.TransactionType == Constants.TransactionType.P_REVERSE ? -1 * amount : amount);
                 }
             }
             else
@@ -113,6 +113,7 @@ namespace BankomatPaymentEcr
                 this.amount = amount;
                 this.currency = currency;
                 tbAmount.Text = amount.ToString("F2");
+                tbCurrency.Text = currency;
                 this.paymentProvider = paymentProvider;                
                 setRequestInProgress(true);
                 terminal.TransactionData = null;
@@ -131,6 +132,8 @@ namespace BankomatPaymentEcr
         }
         private void timerCommandTimeout_Tick(object sender, EventArgs e)
         {
+            setRequestInProgress(false);
+            terminal.Cancel();
             if (paymentProvider != null)
             {
                 paymentProvider.OnPurchaseFailed("Transaction failed after timeout of " + timerCommandTimeout.Interval + " millisconds.");
@@ -140,6 +143,8 @@ namespace BankomatPaymentEcr
         }
         private void timerBalanceTimeout_Tick(object sender, EventArgs e)
         {
+            setRequestInProgress(false);
+            terminal.Cancel();
             if (paymentProvider != null)
             {
                 paymentProvider.OnBalanceFailed("Balance failed after timeout of " + timerBalanceTimeout.Interval + " millisconds.");
@@ -169,7 +174,7 @@ namespace BankomatPaymentEcr
                 transactionData.TransSeq = reversableTrxRefNum;
 
                 terminal.TransactionData = transactionData;
-                terminal.TransactionAsync(Constants.TransactionType.P_REVERSE, new Amount(Convert.ToDecimal(tbAmount.Text), "CHF"));
+                terminal.TransactionAsync(Constants.TransactionType.P_REVERSE, new Amount(Convert.ToDecimal(tbAmount.Text), currency));
             }
             catch (TimException e)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using IntraSell_DLL;
@@ -30,6 +31,7 @@ namespace BankomatPaymentEcr.Tests
 
         public void Dispose()
         {
+            provider.Cancel(0m);
             provider.DisposeProvider();
         }
 
@@ -85,7 +87,12 @@ namespace BankomatPaymentEcr.Tests
             Run(provider.Balance);
             Run(() => provider.Purchase(10m, "EUR"));
             Run(() => provider.Purchase(2.5m, "EUR"));
-            Assert.Contains("EUR: 2 sales, total " + 12.5m.ToString("F2"), Run(provider.Balance));
+            provider.SetAmount(4m, "CHF");
+            Run(provider.GetPaymentButton().PerformClick);
+            Assert.Equal("CHF", Find(Application.OpenForms.OfType<BankomatForm>().Single(), "tbCurrency").Text);
+            string receipt = Run(provider.Balance);
+            Assert.Contains("EUR: 2 sales, total " + 12.5m.ToString("F2"), receipt);
+            Assert.Contains("CHF: 1 sales, total " + 4m.ToString("F2"), receipt);
             Assert.DoesNotContain("EUR", Run(provider.Balance));
         }
 
@@ -98,9 +105,16 @@ namespace BankomatPaymentEcr.Tests
             form.onPurchase(null, 7m, "EUR");
             WaitUntil(() => Find(form, "btnReversal").Enabled);
             ((Button)Find(form, "btnReversal")).PerformClick();
+            WaitUntil(() => Find(form, "lbDisplay").Text.StartsWith("Reversal"));
+            string display = Find(form, "lbDisplay").Text;
             WaitUntil(() => Find(form, "btnPurchase").Enabled);
             Assert.False(Find(form, "btnReversal").Enabled);
             form.Close();
+            Assert.StartsWith("Reversal " + 7m.ToString("F2") + " EUR", display);
+            Run(() => provider.Purchase(7m, "EUR"));
+            form = Application.OpenForms.OfType<BankomatForm>().Single();
+            form.Show();
+            Assert.Equal("PurchaseOK " + (-7m).ToString("F2"), Run(((Button)Find(form, "btnReversal")).PerformClick));
             Assert.DoesNotContain("EUR", Run(provider.Balance));
         }
 
@@ -122,6 +136,23 @@ namespace BankomatPaymentEcr.Tests
                 provider.Balance();
                 provider.Cancel(0m);
             }));
+        }
+
+        [Fact]
+        public void TimeoutEndsTheRequestAtTheTerminal()
+        {
+            Run(() => provider.Purchase(1m, "EUR"));
+            BankomatForm form = Application.OpenForms.OfType<BankomatForm>().Single();
+            typeof(BankomatForm).GetField("COMMAND_TIMEOUT", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, 1000);
+            Assert.Equal("PurchaseFailed Transaction failed after timeout of 1000 millisconds.", Run(() => provider.Purchase(2m, "EUR")));
+            Assert.True(Find(form, "btnPurchase").Enabled);
+            WaitUntil(() => Find(form, "lbDisplay").Text.StartsWith("Request cancelled"));
+            Assert.StartsWith("PurchaseFailed", result);
+            ((System.Windows.Forms.Timer)typeof(BankomatForm).GetField("timerBalanceTimeout", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Interval = 1000;
+            Assert.Equal("BalanceFailed Balance failed after timeout of 1000 millisconds.", Run(provider.Balance));
+            Assert.True(Find(form, "btnBalance").Enabled);
+            WaitUntil(() => Find(form, "lbDisplay").Text.StartsWith("Request cancelled"));
+            Assert.StartsWith("BalanceFailed", result);
         }
 
         [Fact]

@@ -67,7 +67,7 @@ namespace BankomatPaymentEcr
         private Button btnPayment;
         private Button btnBalance;    
         private decimal _amount = 0;
-        private string _currency;
+        private string _currency = "EUR";
         
         public decimal amount
         {
@@ -123,7 +123,7 @@ namespace BankomatPaymentEcr
                 if (form == null || form.IsDisposed)
                     form = new BankomatForm();
                 form.Show();
-                form.onPurchase(this,amount, "EUR");   
+                form.onPurchase(this,amount, currency);   
             }
             catch (Exception ex)
             {

@@ -24,8 +24,9 @@ namespace Example
             Button terminal = new Button { Text = "Terminal window", Width = 85, Height = 65 };
             ListBox events = new ListBox { Width = 600, Height = 220 };
 
-            amount.ValueChanged += (s, e) => provider.SetAmount(amount.Value, currency.Text);
-            currency.TextChanged += (s, e) => provider.SetAmount(amount.Value, currency.Text);
+            EventHandler setAmount = (s, e) => provider.SetAmount(amount.Value, currency.Text);
+            amount.ValueChanged += setAmount;
+            currency.TextChanged += setAmount;
             cancel.Click += (s, e) => provider.Cancel(amount.Value);
             terminal.Click += (s, e) =>
             {

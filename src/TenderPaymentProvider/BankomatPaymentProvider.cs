@@ -55,9 +55,9 @@ namespace BankomatPaymentEcr
         }
        
         public event InterfacePaymentProvider.BalanceOKEventHandler BalanceOK;
-        public virtual void OnBalanceOK(string mechantRecepit)
+        public virtual void OnBalanceOK(string merchantReceipt)
         {
-            if (BalanceOK != null) BalanceOK(mechantRecepit);
+            if (BalanceOK != null) BalanceOK(merchantReceipt);
             HideForm();
             setButtonStatus(true);
         }

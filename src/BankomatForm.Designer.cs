@@ -134,8 +134,8 @@ namespace BankomatPaymentEcr
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "BankomatForm";
             this.Text = "Six Payment IntraSell Plugin";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
-            this.Load += new System.EventHandler(this.MainForm_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.BankomatForm_FormClosing);
+            this.Load += new System.EventHandler(this.BankomatForm_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
 

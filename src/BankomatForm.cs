@@ -250,13 +250,13 @@ namespace BankomatPaymentEcr
             } 
         }
 
-        private void MainForm_FormClosing(object sender, FormClosingEventArgs e) 
+        private void BankomatForm_FormClosing(object sender, FormClosingEventArgs e) 
         {
             DisposeTerminal();
         }
 
         #region INI File handling
-        private void MainForm_Load(object sender, EventArgs e)
+        private void BankomatForm_Load(object sender, EventArgs e)
         {
             //if no TimApi.cfg exist in the IntraSell_Net folder, copy it from module folder
             if (!System.IO.File.Exists("c:\\IntraSell_Net\\TimApi.cfg"))

@@ -90,7 +90,6 @@ namespace BankomatPaymentEcr
             {
                 BalanceResponse balanceResponse = balanceCompletedEventArgs.BalanceResponse;
                 string merchantReceipt = balanceResponse.PrintData.MerchantReceipt;
-                string cardholderReceipt = balanceResponse.PrintData.CardholderReceipt;
                 if (paymentProvider != null)
                 {
                     paymentProvider.OnBalanceOK(merchantReceipt);

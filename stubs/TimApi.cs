@@ -49,7 +49,6 @@ namespace SIX.TimApi
     public class PrintData
     {
         public string MerchantReceipt { get; set; }
-        public string CardholderReceipt { get; set; }
     }
 
     public class BalanceResponse
@@ -148,8 +147,7 @@ namespace SIX.TimApi
                         g.Key + ": " + g.Count() + " sales, total " + g.Sum(a => a.Value).ToString("F2") + "\r\n"));
                     sales.Clear();
                     args.BalanceResponse = new BalanceResponse { PrintData = new PrintData {
-                        MerchantReceipt = "Merchant receipt, balance of " + PosId + "\r\n" + totals,
-                        CardholderReceipt = "Cardholder receipt, balance of " + PosId + "\r\n" + totals } };
+                        MerchantReceipt = "Merchant receipt, balance of " + PosId + "\r\n" + totals } };
                 }
                 Raise(error ?? "Balance done", () => BalanceCompleted?.Invoke(this, args));
             });
